@@ -28,8 +28,8 @@ namespace UnityEngine
             var copy = Copy(original, null, position - original.transform.position, map);
             copy.name += "(Clone)";
             copy.transform.rotation = rotation;
-            foreach (var (from, to) in map)
-                for (var type = from.GetType(); from is Component && !(from is Transform) && type != typeof(Component) && type != typeof(MonoBehaviour); type = type.BaseType)
+            foreach (var (from, to) in map.Where(pair => pair.Key is Component && !(pair.Key is Transform)))
+                for (var type = from.GetType(); type != typeof(Component) && type != typeof(MonoBehaviour); type = type.BaseType)
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         var value = field.GetValue(from);
@@ -103,13 +103,7 @@ namespace UnityEngine
         internal bool Deliver(string methodName, object value)
         {
             bool received = false;
-            foreach (var script in components.OfType<MonoBehaviour>().ToList())
-            {
-                var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (method == null) continue;
-                received = true;
-                Engine.Call(() => method.Invoke(script, method.GetParameters().Length == 0 ? null : new[] { value }));
-            }
+            foreach (var script in components.OfType<MonoBehaviour>().ToList()) received |= Engine.Invoke(script, methodName, value);
             return received;
         }
     }
@@ -138,11 +132,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parent == null ? localRotation : parent.rotation * localRotation;
-            set
-            {
-                var p = parent?.rotation ?? Quaternion.identity;
-                localRotation = new Quaternion(-p.x, -p.y, -p.z, p.w) * value;
-            }
+            set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
 
         public Vector3 forward => rotation * new Vector3(0, 0, 1);
@@ -251,9 +241,9 @@ namespace UnityEngine
             foreach (var script in scripts.Where(s => !s.started && s.gameObject.activeInHierarchy))
             {
                 script.started = true;
-                Call(script, "Start");
+                Invoke(script, "Start");
             }
-            foreach (var script in scripts.Where(s => s.started && s.gameObject.activeInHierarchy)) Call(script, "Update");
+            foreach (var script in scripts.Where(s => s.started && s.gameObject.activeInHierarchy)) Invoke(script, "Update");
             foreach (var c in coroutines.ToList().Where(c => c.frame < frame && c.at <= clock))
             {
                 coroutines.Remove(c);
@@ -292,10 +282,13 @@ namespace UnityEngine
 
         internal static bool OverFloor(Vector3 p) => Math.Abs(p.x) <= 50 && Math.Abs(p.z) <= 50;
 
-        static void Call(MonoBehaviour script, string method)
+        /// <summary>Calls the script's method of that name, public or private, with the value if it
+        /// takes one; false when the script has no such method.</summary>
+        internal static bool Invoke(MonoBehaviour script, string methodName, object value = null)
         {
-            var found = script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-            if (found != null) Call(() => found.Invoke(script, null));
+            var method = script.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (method != null) Call(() => method.Invoke(script, method.GetParameters().Length == 0 ? null : new[] { value }));
+            return method != null;
         }
 
         /// <summary>As in the engine, a script's exception is logged and the frame goes on.</summary>
