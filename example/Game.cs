@@ -95,7 +95,7 @@ public static class Game
         + (o.GetComponent<SpriteRenderer>() is SpriteRenderer sprite ? ", colour " + sprite.color : "")
         + (o.GetComponent<TMP_Text>() is TMP_Text text ? ", text \"" + text.text + "\"" : ""));
 
-    public static string Status()
+    static string Status()
     {
         var player = GameObject.Find("Player");
         mixer.GetFloat("mainPitch", out var pitch);
