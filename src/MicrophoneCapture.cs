@@ -165,8 +165,8 @@ public class MicrophoneCapture : MonoBehaviour
         // recording.
         yield return new WaitForSeconds(duration);
 
-        // If the player already stopped manually, IsRecording is false here and this call does
-        // nothing.
+        // A manual stop ends this coroutine first, so only a recording that ran its full length
+        // gets here.
         StopAndPlay();
 
         yield return null;
@@ -183,6 +183,7 @@ public class MicrophoneCapture : MonoBehaviour
                 recordTime = Time.unscaledTime - recordTime;        // Calculate the amount of seconds recorded.
                 Debug.Log(recordTime.ToString());
                 Microphone.End(null);          //Stop recording
+                StopAllCoroutines();           // Ends RecordStart's wait, so it cannot stop a later recording
                 goAudioSource.Play();          // Play the sound
                 transform.GetChild(0).GetChild(6).gameObject.SetActive(false);
                 transform.GetChild(0).GetChild(9).gameObject.SetActive(false);

@@ -22,9 +22,9 @@ public class OptionsMenu : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // GetButton is true on every held frame, so the pause sound restarts each frame while the
-        // key is held.
-        if (Input.GetButton("Menu"))
+        // GetButtonDown is true only on the frame the key goes down, so the pause sound plays once
+        // per press.
+        if (Input.GetButtonDown("Menu"))
         {
             if (GameObject.Find("PauseSound").GetComponent<AudioSource>().clip != null)
             {

@@ -119,6 +119,7 @@ namespace UnityEngine
     {
         internal bool started;
         public void StartCoroutine(IEnumerator routine) => Engine.Resume(this, routine);
+        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
     }
 
     /// <summary>Children keep their own position; rotation composes with the parent's.</summary>
@@ -219,7 +220,7 @@ namespace UnityEngine
         public const float Step = StepMs / 1000f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(GameObject target, double at)> destroys = new List<(GameObject, double)>();
-        static readonly List<(MonoBehaviour owner, IEnumerator routine, int frame, double at)> coroutines = new List<(MonoBehaviour, IEnumerator, int, double)>();
+        internal static readonly List<(MonoBehaviour owner, IEnumerator routine, int frame, double at)> coroutines = new List<(MonoBehaviour, IEnumerator, int, double)>();
         // Scaled and unscaled clocks in milliseconds, so that waits fall on whole frames.
         internal static double clock, unscaledClock;
         static int frame;
@@ -255,6 +256,7 @@ namespace UnityEngine
                 d.target.transform.SetParent(null);
                 Remove(d.target);
             }
+            Input.pressedButtons.Clear();
         }
 
         internal static void Resume(MonoBehaviour owner, IEnumerator routine)
@@ -312,13 +314,19 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, float> held = new Dictionary<string, float>();
         static KeyCode? pressed;
+        internal static readonly HashSet<string> pressedButtons = new HashSet<string>();
 
         public static float GetAxis(string axisName) => held.TryGetValue(axisName, out var value) ? value : 0;
         public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0;
+        public static bool GetButtonDown(string buttonName) => pressedButtons.Contains(buttonName);
         public static bool GetKeyDown(KeyCode key) => pressed == key;
 
         // Stand-in only: the host's keyboard and mouse.
-        public static void Hold(string name, float value) => held[name] = value;
+        public static void Hold(string name, float value)
+        {
+            pressedButtons.Add(name);
+            held[name] = value;
+        }
         public static void Press(KeyCode key) => pressed = key;
         public static void Release()
         {

@@ -277,6 +277,14 @@ public class GameTests
     }
 
     [Fact]
+    public void AManualStopEndsTheTimedStopSoTheNextRecordingRunsOn()
+    {
+        Play("enter StoneIcon", "click GameManager Record", "wait 4.1", "click GameManager StopAndPlay", "click GameManager Record", "wait 19.5");
+        Assert.True(Shown(9));
+        Assert.Equal(1, Plays("GameManager"));
+    }
+
+    [Fact]
     public void TheCountdownPlaysOnlyTheNumbersRecordedSoFar()
     {
         Record("Three");
