@@ -1,6 +1,6 @@
-// One short test for each job of the game, then the rules the jobs rest on. Each builds the level with
-// the example's builder and plays it with the example's commands on the stand-in engine, whose state
-// is global: the tests of this one class run one at a time.
+// One short test for each thing the game does, then the rules those rest on. Each builds the level
+// with the example's builder and plays it with the example's commands on the stand-in engine, whose
+// state is global: the tests of this one class run one at a time.
 using System;
 using System.Collections.Generic;
 using System.Linq;
